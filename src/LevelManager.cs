@@ -14,8 +14,7 @@ public class LevelManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Loads the build index after the active scene's position among loaded scenes, not its build
-    /// index; with one loaded scene that is always 1.
+    /// Loads the scene whose build index follows the active scene's.
     /// </summary>
     public void LoadNextLevel()
     {
@@ -23,7 +22,7 @@ public class LevelManager : MonoBehaviour {
         for (int i = 0; i < SceneManager.sceneCount; i++)
         {
             if (SceneManager.GetSceneAt(i) == SceneManager.GetActiveScene())
-                curIndex = i;
+                curIndex = SceneManager.GetSceneAt(i).buildIndex;
         }
         SceneManager.LoadScene(curIndex + 1);
     }
