@@ -8,8 +8,8 @@ public class Cascata : MonoBehaviour {
 
     public int meshFrameRate = 5;
     private Transform[] frames;
-    private int currentMeshIndex = 0;
-    private float currentMeshLastTime = 0;
+    private int currentMeshIndex = -1;
+    private float currentMeshLastTime = float.NegativeInfinity;
 
     void Awake()
     {

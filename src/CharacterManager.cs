@@ -97,7 +97,7 @@ public class CharacterManager : MonoBehaviour {
 
             // Snaps to the target once within turningPrecision so the turn never oscillates around
             // it.
-            if (Mathf.Abs(Mathf.Abs(eu.y % 360) - turningToAngle) <= turningPrecision)
+            if (Mathf.Abs(Mathf.DeltaAngle(eu.y, turningToAngle)) <= turningPrecision)
             {
                 transform.eulerAngles = new Vector3(0, turningToAngle, 0);
                 turning = false;
@@ -237,14 +237,13 @@ public class CharacterManager : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Snaps an angle to the nearest of 0, 90, 180, 270; 350 maps to 270 because 360 is not a
-    /// candidate.
+    /// Snaps an angle to the nearest of 0, 90, 180, 270; 350 maps to 0, as 360 is the same as 0.
     /// </summary>
     int getNiceAngle(float angle)
     {
         angle = Mathf.Abs(angle % 360); // angle in [0, 360]
         int angleChoosen = 0;
-        float currentBest = angle;
+        float currentBest = Mathf.Min(angle, 360 - angle);
         
         if (Mathf.Abs(angle - 90) < currentBest)
         {
@@ -278,9 +277,9 @@ public class CharacterManager : MonoBehaviour {
                     if (getNiceAngle(transform.rotation.eulerAngles.y) != 270)
                     {
 
-                        // Cast truncates, so only exact right angles match a case; any other angle
-                        // keeps the previous turningDirection.
-                        switch ((int)transform.rotation.eulerAngles.y)
+                        // The yaw is rounded to a right angle first, so one read back a hair off
+                        // still matches its case.
+                        switch (getNiceAngle(transform.rotation.eulerAngles.y))
                         {
                             case 0:
                                 turningDirection = -1;
@@ -309,7 +308,7 @@ public class CharacterManager : MonoBehaviour {
                     if (getNiceAngle(transform.rotation.eulerAngles.y) != 180)
                     {
 
-                        switch ((int)transform.rotation.eulerAngles.y)
+                        switch (getNiceAngle(transform.rotation.eulerAngles.y))
                         {
                             case 0:
                                 turningDirection = 1;
@@ -336,7 +335,7 @@ public class CharacterManager : MonoBehaviour {
                     if (getNiceAngle(transform.rotation.eulerAngles.y) != 90)
                     {
 
-                        switch ((int)transform.rotation.eulerAngles.y)
+                        switch (getNiceAngle(transform.rotation.eulerAngles.y))
                         {
                             case 0:
                                 turningDirection = 1;
@@ -364,7 +363,7 @@ public class CharacterManager : MonoBehaviour {
                     if (getNiceAngle(transform.rotation.eulerAngles.y) != 0)
                     {
 
-                        switch ((int)transform.rotation.eulerAngles.y)
+                        switch (getNiceAngle(transform.rotation.eulerAngles.y))
                         {
                             case 0:
                                 turningDirection = 0;

@@ -225,7 +225,7 @@ public class Room25Manager : Room25Generator {
     /// popup while it is inactive.
     /// </summary>
     public void OnFaceClick(int toX, int toY) {
-        if (!moving) {
+        if (!moving && !sliding) {
             if (faces[toX][toY].GetComponent<FaceRenderer>().GetFaceType() == FaceRenderer.FaceType.ARRIVO) {
                 DisableAllClicks();
                 Debug.Log("VITTORIA!");

@@ -76,9 +76,19 @@ public class BoardTests {
     }
 
     [Fact]
+    public void SheepTurnsTheShortWayFromAnyYaw() {
+        Play.Start(Play.Level("0 0"));
+        Transform sheep = Play.Find<CharacterManager>().transform;
+        sheep.eulerAngles = new Vector3(0, 89.99f, 0);
+        Assert.Contains("sheep at 1 0, facing E", Play.Do("click 1 0", "wait 1.5"));
+        Play.Do("click 1 1", "wait 1.5", "click 2 1", "wait 0.5");
+        Assert.Equal(0, sheep.eulerAngles.y);
+    }
+
+    [Fact]
     public void ArrowsSlideRowsAndColumnsWithWrapAround() {
         Play.Start();
-        Assert.Contains("arrows:\n", Play.Do("arrow row 0 +", "wait 1"));
+        Assert.Contains("arrows:\n", Play.Do("arrow row 0 +", "wait 0.3", "click 1 0", "wait 0.7"));
         string screen = Play.Do("wait 1.1");
         Assert.Contains("y0   TELETRASPORTO     PRATO @           PRATO             TELETRASPORTO     BUCO\n", screen);
         Assert.Contains("sheep at 1 0, facing E, open: E W\narrows: col 1 + col 1 - row 0 + row 0 -\n", screen);
