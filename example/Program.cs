@@ -2,7 +2,6 @@
 // runs the frame loop, delivers typed clicks and prints the screen as text.
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -16,7 +15,7 @@ public static class Program {
 
     public static void Main(string[] args) {
         Application.quitting += () => quit = true;
-        Scenes.Setup(args.Length > 0 ? args : new[] { Path.Combine(AppContext.BaseDirectory, "level1.txt") });
+        Scenes.Setup(args);
         Console.WriteLine(Show());
         for (string line; !quit && (line = Console.ReadLine()) != null;) Console.WriteLine(Execute(line));
     }

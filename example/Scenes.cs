@@ -49,9 +49,11 @@ public class SheepClips : MonoBehaviour {
 
 public static class Scenes {
     /// <summary>
-    /// Registers StartMenu, a level scene per level file and Credits, then loads StartMenu.
+    /// Registers StartMenu, a level scene per level file (with none, the shipped level1.txt) and
+    /// Credits, then loads StartMenu.
     /// </summary>
     public static void Setup(params string[] levelFiles) {
+        if (levelFiles.Length == 0) levelFiles = new[] { Path.Combine(AppContext.BaseDirectory, "level1.txt") };
         Engine.Reset();
         Engine.AddScene("StartMenu", StartMenu);
         for (int i = 0; i < levelFiles.Length; i++) {

@@ -14,7 +14,7 @@ static class Play {
     public static string Menu(params string[] levels) {
         Output = new StringWriter();
         Console.SetOut(Output);
-        Scenes.Setup(levels.Length > 0 ? levels : new[] { Path.Combine(AppContext.BaseDirectory, "level1.txt") });
+        Scenes.Setup(levels);
         return Program.Show();
     }
 
