@@ -92,8 +92,7 @@ public class CharacterManager : MonoBehaviour {
     /// </summary>
     void FixedUpdate(){
 		if (turning) {
-            Quaternion cur = transform.rotation;
-            Vector3 eu = cur.eulerAngles;
+            Vector3 eu = transform.rotation.eulerAngles;
 
             // Snaps to the target once within turningPrecision so the turn never oscillates around
             // it.

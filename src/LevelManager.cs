@@ -18,7 +18,7 @@ public class LevelManager : MonoBehaviour {
     /// </summary>
     public void LoadNextLevel()
     {
-        int curIndex = 0; ;
+        int curIndex = 0;
         for (int i = 0; i < SceneManager.sceneCount; i++)
         {
             if (SceneManager.GetSceneAt(i) == SceneManager.GetActiveScene())

@@ -51,10 +51,9 @@ public abstract class Room25Generator : MonoBehaviour {
 
                 TextMesh additionalText = newFace.GetComponentInChildren<TextMesh>();
                 if (additionalText != null && additionalText.gameObject.activeInHierarchy) {
-                    TextMesh text = newFace.GetComponentInChildren<TextMesh>();
                     // j counts only tiles whose text is active, so labels run in creation order
                     // and skip hidden ones.
-                    text.text = j++ + "";
+                    additionalText.text = j++ + "";
                 }
             }
         }
