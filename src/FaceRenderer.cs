@@ -172,17 +172,17 @@ public class FaceRenderer : MonoBehaviour {
 
 	// Usare la rappresentazione in canonica
 	public bool HasObstacle(Side side){
-		Side sideRelto = GetSideAsIfOrientationIsNorth (side);
+		Side canonicalSide = GetSideAsIfOrientationIsNorth (side);
 		switch (type) {
 		// Holes and lasers block every side.
 		case FaceType.BUCO:
 				return true;
 		case FaceType.CESPUGLIO:
-				return sideRelto == Side.WEST;
+				return canonicalSide == Side.WEST;
 		case FaceType.CESPUGLIO_L:
-				return sideRelto == Side.WEST || sideRelto == Side.NORTH;
+				return canonicalSide == Side.WEST || canonicalSide == Side.NORTH;
 		case FaceType.CESPUGLIO_P:
-				return sideRelto == Side.WEST || sideRelto == Side.EAST;
+				return canonicalSide == Side.WEST || canonicalSide == Side.EAST;
 		case FaceType.LAZER:
 				return true;
 		}

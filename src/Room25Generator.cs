@@ -76,11 +76,11 @@ public abstract class Room25Generator : MonoBehaviour {
 
                 arrowsX[dir ? 0 : 1][i] = newArrow;
 
-                Arrow arrow2 = newArrow.GetComponentInChildren<Arrow>();
-                arrow2.direction = dir;
-                arrow2.x = i;
+                Arrow arrowScript = newArrow.GetComponentInChildren<Arrow>();
+                arrowScript.direction = dir;
+                arrowScript.x = i;
                 // y = -1 marks a column arrow and x = -1 a row arrow, matching what Slide expects.
-                arrow2.y = -1;
+                arrowScript.y = -1;
             }
         }
         
@@ -92,10 +92,10 @@ public abstract class Room25Generator : MonoBehaviour {
                 
                 arrowsY[dir ? 0 : 1][i] = newArrow;
 
-                Arrow arrow2 = newArrow.GetComponentInChildren<Arrow>();
-                arrow2.direction = dir;
-                arrow2.x = -1;
-                arrow2.y = i;
+                Arrow arrowScript = newArrow.GetComponentInChildren<Arrow>();
+                arrowScript.direction = dir;
+                arrowScript.x = -1;
+                arrowScript.y = i;
             }
         }
     }

@@ -118,8 +118,8 @@ public class Room25Manager : Room25Generator {
                         for (int i = 0; i < N; i++) {
                             for (int j = 0; j < N; j++) {
                                 if (i == x && j == y) continue;
-                                FaceRenderer face2 = faces[i][j].GetComponent<FaceRenderer>();
-                                if (face2.GetFaceType() == FaceRenderer.FaceType.TELETRASPORTO) {
+                                FaceRenderer otherFace = faces[i][j].GetComponent<FaceRenderer>();
+                                if (otherFace.GetFaceType() == FaceRenderer.FaceType.TELETRASPORTO) {
                                     teleportingToX = i;
                                     // Takes the first other teleporter in scan order (i outer, j
                                     // inner).
@@ -136,60 +136,59 @@ public class Room25Manager : Room25Generator {
         }
         // Stays true unless some laser beam reaches the goal tile; while a beam does, the goal
         // cannot be entered.
-        bool falseLazerCheck = true;
+        bool arrivoFreeOfLazer = true;
         for (int y = 0; y < N; y++) {
             for (int x = 0; x < N; x++) {
                 FaceRenderer face = faces[x][y].GetComponent<FaceRenderer>();
                 if (face.GetFaceType() == FaceRenderer.FaceType.LAZER && face.LazerHit(arrivoX, arrivoY)) {
-                    falseLazerCheck = false;
+                    arrivoFreeOfLazer = false;
                 }
             }
         }
 
-        // "right" is the +y neighbour, left over the NORTH side; "up" is the x-1 neighbour, left
-        // over WEST. A step needs both facing sides free of obstacles.
-        Transform right = currentY < N - 1 ? faces[currentX][currentY + 1] : null;
-        Transform left = currentY > 0 ? faces[currentX][currentY - 1] : null;
-        Transform up = currentX > 0 ? faces[currentX - 1][currentY] : null;
-        Transform down = currentX < N - 1 ? faces[currentX + 1][currentY] : null;
+        // A step needs both facing sides free of obstacles.
+        Transform north = currentY < N - 1 ? faces[currentX][currentY + 1] : null;
+        Transform south = currentY > 0 ? faces[currentX][currentY - 1] : null;
+        Transform west = currentX > 0 ? faces[currentX - 1][currentY] : null;
+        Transform east = currentX < N - 1 ? faces[currentX + 1][currentY] : null;
 
-        if (right != null) {
-            FaceRenderer rightFace = right.GetComponent<FaceRenderer>();
-            bool enabled = !rightFace.HasObstacle(FaceRenderer.Side.SOUTH) && !playerFace.HasObstacle(FaceRenderer.Side.NORTH);
-            if (rightFace.GetFaceType() == FaceRenderer.FaceType.ARRIVO && !falseLazerCheck) {
+        if (north != null) {
+            FaceRenderer northFace = north.GetComponent<FaceRenderer>();
+            bool enabled = !northFace.HasObstacle(FaceRenderer.Side.SOUTH) && !playerFace.HasObstacle(FaceRenderer.Side.NORTH);
+            if (northFace.GetFaceType() == FaceRenderer.FaceType.ARRIVO && !arrivoFreeOfLazer) {
                 enabled = false;
             }
-            rightFace.SetClickable(enabled);
+            northFace.SetClickable(enabled);
             playerFace.SetFreccineActive(FaceRenderer.Side.NORTH, enabled);
         }
 
-        if (left != null) {
-            FaceRenderer leftFace = left.GetComponent<FaceRenderer>();
-            bool enabled = !leftFace.HasObstacle(FaceRenderer.Side.NORTH) && !playerFace.HasObstacle(FaceRenderer.Side.SOUTH);
-            if (leftFace.GetFaceType() == FaceRenderer.FaceType.ARRIVO && !falseLazerCheck) {
+        if (south != null) {
+            FaceRenderer southFace = south.GetComponent<FaceRenderer>();
+            bool enabled = !southFace.HasObstacle(FaceRenderer.Side.NORTH) && !playerFace.HasObstacle(FaceRenderer.Side.SOUTH);
+            if (southFace.GetFaceType() == FaceRenderer.FaceType.ARRIVO && !arrivoFreeOfLazer) {
                 enabled = false;
             }
-            leftFace.SetClickable(enabled);
+            southFace.SetClickable(enabled);
             playerFace.SetFreccineActive(FaceRenderer.Side.SOUTH, enabled);
         }
 
-        if (up != null) {
-            FaceRenderer upFace = up.GetComponent<FaceRenderer>();
-            bool enabled = !upFace.HasObstacle(FaceRenderer.Side.EAST) && !playerFace.HasObstacle(FaceRenderer.Side.WEST);
-            if (upFace.GetFaceType() == FaceRenderer.FaceType.ARRIVO && !falseLazerCheck) {
+        if (west != null) {
+            FaceRenderer westFace = west.GetComponent<FaceRenderer>();
+            bool enabled = !westFace.HasObstacle(FaceRenderer.Side.EAST) && !playerFace.HasObstacle(FaceRenderer.Side.WEST);
+            if (westFace.GetFaceType() == FaceRenderer.FaceType.ARRIVO && !arrivoFreeOfLazer) {
                 enabled = false;
             }
-            upFace.SetClickable(enabled);
+            westFace.SetClickable(enabled);
             playerFace.SetFreccineActive(FaceRenderer.Side.WEST, enabled);
         }
 
-        if (down != null) {
-            FaceRenderer downFace = down.GetComponent<FaceRenderer>();
-            bool enabled = !downFace.HasObstacle(FaceRenderer.Side.WEST) && !playerFace.HasObstacle(FaceRenderer.Side.EAST);
-            if (downFace.GetFaceType() == FaceRenderer.FaceType.ARRIVO && !falseLazerCheck) {
+        if (east != null) {
+            FaceRenderer eastFace = east.GetComponent<FaceRenderer>();
+            bool enabled = !eastFace.HasObstacle(FaceRenderer.Side.WEST) && !playerFace.HasObstacle(FaceRenderer.Side.EAST);
+            if (eastFace.GetFaceType() == FaceRenderer.FaceType.ARRIVO && !arrivoFreeOfLazer) {
                 enabled = false;
             }
-            downFace.SetClickable(enabled);
+            eastFace.SetClickable(enabled);
             playerFace.SetFreccineActive(FaceRenderer.Side.EAST, enabled);
         }
 

@@ -20,11 +20,11 @@ public class RubikGenerator : MonoBehaviour {
                     // Every tile starts on the top plane at height size/2 and is rotated about the
                     // origin onto its side.
                     Vector3 pos = new Vector3(x * faceSize + offset, size / 2f, y * faceSize + offset);
-                    Transform newDir = Instantiate(rubikFace, pos, Quaternion.identity, transform);
+                    Transform newFace = Instantiate(rubikFace, pos, Quaternion.identity, transform);
                     if (dir == Vector3.one) {
-                        newDir.RotateAround(Vector3.zero, Vector3.left, 180f);
+                        newFace.RotateAround(Vector3.zero, Vector3.left, 180f);
                     } else {
-                        newDir.RotateAround(Vector3.zero, dir, 90f);
+                        newFace.RotateAround(Vector3.zero, dir, 90f);
                     }
                 }
             }
