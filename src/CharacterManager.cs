@@ -193,8 +193,7 @@ public class CharacterManager : MonoBehaviour {
 
 
 	/// <summary>
-	/// Advances one mesh frame for the given animation; called from outside, likely by animation
-	/// events.
+	/// Advances one mesh frame for the given animation; called by the animation clips' events.
 	/// </summary>
 	public void nextFrame(AnimazioneCorrente animazione){
 		if (animazione == AnimazioneCorrente.Running) {
@@ -417,7 +416,7 @@ public class CharacterManager : MonoBehaviour {
         Debug.Log("DEATH");
     }
     /// <summary>
-    /// Forwards to the manager, likely from an animation event after death.
+    /// Forwards to the manager; called by an animation event once the death clip has played.
     /// </summary>
     public void GameOver()
     {

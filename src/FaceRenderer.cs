@@ -215,8 +215,7 @@ public class FaceRenderer : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// Does not reset the mesh index when the array changes size, so a shorter array after
-		// SetFaceType would still start at 0 safely.
+		// SetFaceType resets the mesh index, so a shorter mesh array still starts at 0.
 		if (currentMesh != null && Time.time - currentMeshLastTime > (1f / meshFrameRate)) {
 			currentMeshIndex = (currentMeshIndex + 1) % (currentMesh.Length);
 			currentMeshLastTime = Time.time;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Component with empty lifecycle methods; it holds no state and reacts to nothing.
+/// Marker type that Room25Manager finds, even when inactive, and shows on a game over.
 /// </summary>
 public class GameOverPopup : MonoBehaviour {
 
