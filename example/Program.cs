@@ -97,10 +97,10 @@ public static class Program {
         var tiles = Tiles();
         if (tiles != null) {
             Transform sheep = Object.FindObjectOfType<CharacterManager>().transform;
-            screen.AppendLine("     " + string.Concat(Enumerable.Range(0, 5).Select(x => $"x{x}".PadRight(18))).TrimEnd());
-            for (int y = 4; y >= 0; y--) {
+            screen.AppendLine("     " + string.Concat(Enumerable.Range(0, Room25Generator.N).Select(x => $"x{x}".PadRight(18))).TrimEnd());
+            for (int y = Room25Generator.N - 1; y >= 0; y--) {
                 StringBuilder row = new StringBuilder($"y{y}   ");
-                for (int x = 0; x < 5; x++) {
+                for (int x = 0; x < Room25Generator.N; x++) {
                     FaceRenderer tile = tiles.FirstOrDefault(t => t.x == x && t.y == y).tile;
                     string cell = tile?.GetFaceType().ToString() ?? "";
                     if (cell.StartsWith("CESPUGLIO") || cell == "LAZER") cell += ":" + Yaw(tile.transform.FindChild("Model"), "NESW");

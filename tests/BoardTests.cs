@@ -28,7 +28,7 @@ static class Play {
     /// <summary>A level file of grass but for the tiles given.</summary>
     public static string Level(string start, params (int x, int y, string tile)[] tiles) {
         string[] cells = Enumerable.Repeat("PRATO", 25).ToArray();
-        foreach (var t in tiles) cells[t.y * 5 + t.x] = t.tile;
+        foreach (var t in tiles) cells[t.y * Room25Generator.N + t.x] = t.tile;
         string file = Path.GetTempFileName();
         File.WriteAllText(file, start + " " + string.Join(" ", cells));
         return file;
