@@ -106,7 +106,7 @@ public class CharacterManager : MonoBehaviour {
                 // Rate is proportional to the remaining angle, so the turn slows as it nears the
                 // target; at 90 degrees left and 9 speed it turns about 13.5 degrees in a 0.02 s
                 // step.
-                transform.Rotate(new Vector3(0, (turningDirection) * turningSpeed * Time.deltaTime * Mathf.Abs(Mathf.DeltaAngle(turningToAngle, transform.rotation.eulerAngles.y)), 0));
+                transform.Rotate(new Vector3(0, (turningDirection) * turningSpeed * Time.deltaTime * Mathf.Abs(Mathf.DeltaAngle(turningToAngle, eu.y)), 0));
             }
 		}  
         else if (teleporting)
